@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using MHM.Services;
+
+namespace MHM.Services
+{
+    /// <summary>
+    /// Base of a chain of handlers. Each override handles its own paths and otherwise defers to the
+    /// next handler. The end of the chain returns null.
+    /// </summary>
+    internal abstract class AbstractHandler : IRequestHandler
+    {
+        private IRequestHandler _nextHandler;
+
+        /// <summary>
+        /// Returns the handler it was given, so a chain can be built fluently as
+        /// a.SetNext(b).SetNext(c).
+        /// </summary>
+        public IRequestHandler SetNext(IRequestHandler handler)
+        {
+            _nextHandler = handler;
+            return handler;
+        }
+
+        public virtual Object ProcessGetRequest(string requestId, string path, Dictionary<string, string> searchParams)
+        {
+            if (_nextHandler is not null)
+            {
+                return _nextHandler.ProcessGetRequest(requestId, path, searchParams);
+            }
+            return null;
+        }
+
+        public virtual Object ProcessPostRequest(string requestId, string path, string data)
+        {
+            if (_nextHandler is not null)
+            {
+                return _nextHandler.ProcessPostRequest(requestId, path, data);
+            }
+            return null;
+        }
+
+        public virtual Object ProcessDeleteRequest(string requestId, string path, string data)
+        {
+            if (_nextHandler is not null)
+            {
+                return _nextHandler.ProcessDeleteRequest(requestId, path, data);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Maps each named group to its value, as an int when the whole value parses as Int32, e.g.
+        /// "12" becomes 12 and "KJV" stays a string.
+        /// </summary>
+        internal static Dictionary<string, object> ParseProps(Match match)
+        {
+            Dictionary<string, object> props = new Dictionary<string, object>();
+            // skip the first group, which will be the entire match
+            for (var i = 1; i < match.Groups.Count; i++)
+            {
+                if (Int32.TryParse(match.Groups[i].Value, out var temp))
+                {
+                    props.Add(match.Groups[i].Name, temp);
+                }
+                else
+                {
+                    props.Add(match.Groups[i].Name, match.Groups[i].Value);
+                }
+            }
+            return props;
+        }
+
+        /// <summary>
+        /// Returns the raw query value when the key is present, even if it is empty, and the
+        /// default only when the key is absent.
+        /// </summary>
+        internal string parseStringParam(Dictionary<string, string> searchParams, string name, string defaultValue)
+        {
+            if (!searchParams.TryGetValue(name, out var param))
+            {
+                return defaultValue;
+            }
+            return param;
+        }
+
+        /// <summary>
+        /// Missing, empty or non-numeric values all return the default, e.g. "abc" gives
+        /// defaultValue.
+        /// </summary>
+        internal int parseIntParam(Dictionary<string, string> searchParams, string name, int defaultValue)
+        {
+            var param = "";
+            if (!searchParams.TryGetValue(name, out param))
+            {
+                param = "";
+            }
+            if (!Int32.TryParse(param, out var myInt))
+            {
+                return defaultValue;
+            }
+            return myInt;
+        }
+
+        /// <summary>
+        /// bool.TryParse accepts "true" or "false" in any letter case. Any other text returns
+        /// defaultValue. A missing key reads as false.
+        /// </summary>
+        internal bool parseBooleanParam(Dictionary<string, string> searchParams, string name, bool defaultValue)
+        {
+            var param = "false";
+            if (!searchParams.TryGetValue(name, out param))
+            {
+                param = "false";
+            }
+            if (!bool.TryParse(param, out var myBool))
+            {
+                return defaultValue;
+            }
+            return myBool;
+        }
+
+        /// <summary>
+        /// Same rules as parseIntParam, but with a 64-bit range.
+        /// </summary>
+        internal long parseLongParam(Dictionary<string, string> searchParams, string name, long defaultValue)
+        {
+            var param = "";
+            if (!searchParams.TryGetValue(name, out param))
+            {
+                param = "";
+            }
+            if (!long.TryParse(param, out var myNumber))
+            {
+                return defaultValue;
+            }
+            return myNumber;
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using BradeNex.Model;
+using BradeNex.Service;
+using Newtonsoft.Json;
+using MHM.Services;
+using MessageHubMobile.Model;
+
+namespace MHM.Services
+{
+    /// <summary>
+    /// Installs a language on a GET of languages/{code}/install.
+    /// </summary>
+    internal class InstallRequestHandler : AbstractHandler
+    {
+        private static Regex INSTALL_LANGUAGE_REGEX = new Regex(@"^languages/(?<Code>\w+)/install$", RegexOptions.Compiled);
+
+        public override object ProcessGetRequest(string requestId, string path, Dictionary<string, string> searchParams)
+        {
+            if (INSTALL_LANGUAGE_REGEX.IsMatch(path))
+            {
+                var props = ParseProps(INSTALL_LANGUAGE_REGEX.Match(path));
+                String langCode = (string)props["Code"];
+                var installService = new InstallService();
+                // Cross-references are installed before the language itself, on every install
+                // request.
+                installService.InstallCrossReferences();
+                installService.InstallLanguage(langCode);
+                // Always answers true once both calls return. An exception from either call
+                // propagates to the caller.
+                return new WebViewResponse<bool>(requestId, path, true);
+            }
+            return base.ProcessGetRequest(requestId, path, searchParams);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace BradeNex.Model;
+
+/// <summary>
+/// A book holding its chapters in the list given.
+/// </summary>
+public class BibleBook
+{
+#region Constructor
+
+public BibleBook()
+{
+}
+#endregion
+
+#region properities
+public int BookNumber { get; set; }
+    public string BookName { get; set; } = string.Empty;
+    public List<BibleChapter> Chapters { get; set; } = new();
+
+#endregion
+}

@@ -1,0 +1,20 @@
+namespace BradeNex.Model;
+
+/// <summary>
+/// Number of chapters in the book given by BookNumber.
+/// </summary>
+public class BibleChapterCount
+{
+#region Constructor
+
+public BibleChapterCount()
+{
+}
+#endregion
+
+    #region properities
+public int BookNumber { get; set; }
+    public int Count { get; set; }
+
+#endregion
+}

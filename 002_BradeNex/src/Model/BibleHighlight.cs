@@ -1,0 +1,20 @@
+namespace BradeNex.Model;
+
+/// <summary>
+/// A reader's colour on one verse, stored as a colour id.
+/// </summary>
+public class BibleHighlight
+{
+#region Constructor
+
+public BibleHighlight()
+{
+}
+#endregion
+
+    #region properities
+public int VerseNumber { get; set; }
+    public long ColorId { get; set; }
+
+#endregion
+}

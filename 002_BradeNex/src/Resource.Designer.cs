@@ -1,0 +1,7 @@
+namespace BradeNex
+{
+    public class Resource : global::_Microsoft.Android.Resource.Designer.Resource
+    {
+      
+    }
+}

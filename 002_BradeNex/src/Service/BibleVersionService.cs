@@ -1,0 +1,177 @@
+using BradeNex.Model;
+using BradeNex.Model.Entity;
+using BradeNex.Model.Entity.Converter;
+using Lucene.Net.Index;
+using Lucene.Net.Search;
+using System.Linq;
+
+namespace BradeNex.Service
+{
+    /// <summary>
+    /// Singleton holding the catalogue of installed Bible versions; writes are serialized on the
+    /// instance.
+    /// </summary>
+    public class BibleVersionService : BaseService
+    {
+        public static BibleVersionService Instance { get { return instance; } }
+
+        /// <summary>
+        /// Listings return at most 200 versions; any beyond that are silently dropped.
+        /// </summary>
+        private static readonly int MAX_BIBLE_VERSIONS = 200;
+
+        private static BibleVersionService instance = new BibleVersionService();
+
+        private BibleVersionService()
+        {
+        }
+
+        internal void SaveBibleVersion(BibleVersionEntity bibleVersion)
+        {
+            lock (this)
+            {
+                // The existing entry is read before the writer opens, so the add-or-update choice
+                // rests on the last committed state.
+                BibleVersionEntity? savedEntity = FetchBibleVersionInternal(bibleVersion.LanguageCode, bibleVersion.Version);
+
+                using (IndexWriter writer = OpenIndexWriter())
+                {
+                    try
+                    {
+                        if (writer != null)
+                        {
+                            if (savedEntity == null)
+                            {
+                                writer.AddDocument(bibleVersion.GetDocument());
+                            }
+                            else if (bibleVersion.UpdatedOn > savedEntity.UpdatedOn)
+                            {
+                                // The match is on Version alone, so the same version string under
+                                // another language would be replaced as well.
+                                Term term = new Term("Version", bibleVersion.Version);
+                                writer.UpdateDocument(term, bibleVersion.GetDocument());
+                            }
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error($"SaveBibleVersion: {ex}, bibleVersion={bibleVersion.Version}", ex);
+
+                        if (writer != null)
+                        {
+                            // Rollback discards the pending changes; the commit in finally then
+                            // runs on a writer that has already been rolled back.
+                            writer.Rollback();
+                        }
+                    }
+                    finally
+                    {
+                        if (writer != null)
+                        {
+                            // Commit only after the internal save.
+                            writer.Commit();
+                            writer.Dispose();
+                        }
+                    }
+                }
+            }
+        }
+
+        internal void DeleteBibleVersion(string bibleVersion)
+        {
+            lock (this)
+            {
+                using (IndexWriter writer = OpenIndexWriter())
+                {
+                    try
+                    {
+                        if (writer != null)
+                        {
+                            Term term = new Term("Version", bibleVersion);
+                            writer.DeleteDocuments(term);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        if (writer != null)
+                        {
+                            writer.Rollback();
+                        }
+                        // Unlike a save, a failed delete is rethrown to the caller after the
+                        // rollback.
+                        throw;
+                    }
+                    finally
+                    {
+                        if (writer != null)
+                        {
+                            // Commit only after the internal save.
+                            writer.Commit();
+                            writer.Dispose();
+                        }
+                    }
+                }
+            }
+        }
+
+        public List<BibleVersion> FetchBibleVersions()
+        {
+            Query query = new MatchAllDocsQuery();
+            Sort sort = new Sort(new SortField("Name", SortFieldType.STRING));
+            return FetchListInternal<BibleVersionEntity>(query, MAX_BIBLE_VERSIONS, sort).ConvertAll(BibleVersionEntityConverter.ToBibleVersion);
+        }
+
+        public List<BibleVersion> FetchBibleVersions(string languageCode)
+        {
+            Query query = new TermQuery(new Term("LanguageCode", languageCode));
+            Sort sort = new Sort(new SortField("Name", SortFieldType.STRING));
+            return FetchListInternal<BibleVersionEntity>(query, MAX_BIBLE_VERSIONS, sort).ConvertAll(BibleVersionEntityConverter.ToBibleVersion);
+        }
+
+        public BibleVersion? FetchBibleVersion(string languageCode, string bibleVersion)
+        {
+            BibleVersionEntity? entity = FetchBibleVersionInternal(languageCode, bibleVersion);
+            if (entity == null)
+            {
+                return null;
+            }
+            return BibleVersionEntityConverter.ToBibleVersion(entity);
+        }
+
+        public long FetchUpdatedOn(string languageCode, string bibleVersion)
+        {
+            BibleVersionEntity? entity = FetchBibleVersionInternal(languageCode, bibleVersion);
+            if (entity != null)
+            {
+                return entity.UpdatedOn;
+            }
+            // Zero means the version is not installed, so any real UpdatedOn compares as newer.
+            return 0;
+        }
+
+        internal BibleVersionEntity? FetchBibleVersionInternal(String languageCode, String bibleVersion)
+        {
+            // Looks up by Version only; languageCode takes no part in the query.
+            BooleanQuery query = new BooleanQuery
+            {
+                { new TermQuery(new Lucene.Net.Index.Term("Version", bibleVersion)), Occur.MUST }
+            };
+            // Sorting by UpdatedOn in descending order returns the newest entry if more than one
+            // shares the version.
+            Sort sort = new Sort(new SortField("UpdatedOn", SortFieldType.INT64, true));
+
+            List<BibleVersionEntity> entities = FetchListInternal<BibleVersionEntity>(query, 1, sort);
+            return entities.FirstOrDefault();
+        }
+
+        protected override string GetInfobaseName()
+        {
+            return "bibleVersions";
+        }
+
+        protected override OpenMode GetOpenMode()
+        {
+            return OpenMode.CREATE_OR_APPEND;
+        }
+    }
+}
