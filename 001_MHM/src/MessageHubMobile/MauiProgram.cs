@@ -1,10 +1,12 @@
 using System;
 using CommunityToolkit.Maui;
+using BradeNex.Options;
 using BradeNex.Service;
 using BradeNex.Utilities;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls.Hosting;
 using Microsoft.Maui.Hosting;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace MessageHubMobile;
@@ -33,6 +35,11 @@ public static class MauiProgram
             Environment.GetEnvironmentVariable("MH_ENV") == "Development"
         )
             PlatformService.EnvironmentName = "Development";
+
+        // The update server's base URL, e.g. from UpdateServer__BaseURL; unset, PlatformService keeps
+        // its production and development bases.
+        builder.Configuration.AddEnvironmentVariables();
+        PlatformService.UpdateServer = builder.Configuration.GetSection(UpdateServerOptions.UpdateServer).Get<UpdateServerOptions>() ?? new UpdateServerOptions();
 
         // One DownloadManager instance is shared across the app's lifetime.
         builder.Services.AddSingleton<DownloadManager>();

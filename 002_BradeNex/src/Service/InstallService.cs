@@ -299,8 +299,7 @@ namespace BradeNex.Service
                 // Download the messages 1-by-1 - applying as we go
                 foreach (long sermonId in availableMap.Keys)
                 {
-                    // The file goes into the "temp" folder under the parent folder; the shown code
-                    // does not create that directory.
+                    // The file goes into the "temp" folder under the parent folder.
                     string filePath = PlatformService.GetTempFilePath();
                     string url = PlatformService.GetSermonUpdateURL(messageManifestDTO.LanguageCode, sermonId);
 
@@ -327,10 +326,9 @@ namespace BradeNex.Service
 
                     // Delete the temporary file
                     File.Delete(filePath);
+
+                    downloadProgress.Report(1.0 * ++numProcessed / availableMap.Count);
                 }
-                // Runs once, after the loop. Example: with 40 available revisions it reports 1/40
-                // = 0.025.
-                downloadProgress.Report(1.0 * ++numProcessed / availableRevisions.Count);
 
                 return true;
             }

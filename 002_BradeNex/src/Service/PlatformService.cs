@@ -1,3 +1,5 @@
+using BradeNex.Options;
+
 namespace BradeNex.Service
 {
     /// <summary>
@@ -12,6 +14,7 @@ namespace BradeNex.Service
 
         public static bool UseMauiFileHandling { get; set; } = true;
         public static string EnvironmentName { get; set; } = PRODUCTION;
+        public static UpdateServerOptions UpdateServer { get; set; } = new UpdateServerOptions();
 
         public PlatformService() { }
 
@@ -64,7 +67,7 @@ namespace BradeNex.Service
         internal static string GetTempFilePath()
         {
             var fileName = Path.GetRandomFileName();
-            var tempPath = Path.Combine(GetParentFolder(), "temp");
+            var tempPath = Directory.CreateDirectory(Path.Combine(GetParentFolder(), "temp")).FullName;
             return Path.Combine(tempPath, fileName);
         }
 
@@ -72,9 +75,9 @@ namespace BradeNex.Service
         {
             // The epoch-milliseconds part keeps names distinct across calls for the same infobase
             // and name.
-            var millis = J2N.Time.GetMillisecondsSinceUnixEpoch();
+            var millis = J2N.Time.GetMillisecondsSinceUnixEpoch(DateTime.UtcNow);
             var fileName = $"{infobaseName}-{millis}-{name}";
-            var tempPath = Path.Combine(GetParentFolder(), "temp");
+            var tempPath = Directory.CreateDirectory(Path.Combine(GetParentFolder(), "temp")).FullName;
             return Path.Combine(tempPath, fileName);
         }
 
@@ -87,6 +90,10 @@ namespace BradeNex.Service
 
         private static string GetBaseURL()
         {
+            if (!string.IsNullOrEmpty(UpdateServer.BaseURL))
+            {
+                return UpdateServer.BaseURL;
+            }
             if (EnvironmentName == PRODUCTION)
             {
                 // Production

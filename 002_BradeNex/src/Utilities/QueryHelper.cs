@@ -15,7 +15,7 @@ namespace BradeNex.Utilities
         /// These characters are query-parser syntax and are escaped so that they search as
         /// literals.
         /// </summary>
-        private static readonly string InvalidPunctuation = "!?:;<>[]{}…";
+        private static readonly string InvalidPunctuation = "!?;<>[]{}…";
 
         /// <summary>
         /// The key is the index field name and the regex matches the user-facing prefix it

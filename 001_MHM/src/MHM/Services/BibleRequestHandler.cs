@@ -32,28 +32,28 @@ namespace MHM.Services
         private static Regex BIBLE_SEARCH_REGEX = new Regex(@"^languages/(?<Code>.+)/bibles/(?<Version>.+?)/search", RegexOptions.Compiled);
 
         /// <summary>
-        /// Maps the "filter" query value to a testament scope: 1 gives New_Testament, 2 gives
-        /// Old_Testament, and anything else (missing, non-numeric or other numbers) gives All.
+        /// Maps the "filter" query value to a testament scope: 1 gives NewTestament, 2 gives
+        /// OldTestament, and anything else (missing, non-numeric or other numbers) gives Bible.
         /// </summary>
         private BibleSearchFilter ParseSearchFilter(string filter)
         {
             int intFilter = 0;
             intFilter = Int32.TryParse(filter, out var temp) ? temp : 0;
-            if (intFilter == 1) { return BibleSearchFilter.New_Testament; }
-            if (intFilter == 2) { return BibleSearchFilter.Old_Testament; }
-            return BibleSearchFilter.All;
+            if (intFilter == 1) { return BibleSearchFilter.NewTestament; }
+            if (intFilter == 2) { return BibleSearchFilter.OldTestament; }
+            return BibleSearchFilter.Bible;
         }
 
         /// <summary>
-        /// Maps the "match" query value: only 1 selects Exact; anything else, including a missing
-        /// value, falls back to Any.
+        /// Maps the "match" query value: only 1 selects ExactPhrase; anything else, including a
+        /// missing value, falls back to AllWords.
         /// </summary>
         private BibleSearchMatch ParseSearchMatch(string filter)
         {
             int intFilter = 0;
             intFilter = Int32.TryParse(filter, out var temp) ? temp : 0;
-            if (intFilter == 1) { return BibleSearchMatch.Exact; }
-            return BibleSearchMatch.Any;
+            if (intFilter == 1) { return BibleSearchMatch.ExactPhrase; }
+            return BibleSearchMatch.AllWords;
         }
 
         /// <summary>

@@ -15,6 +15,17 @@ namespace MHM.Services
     internal class InstallRequestHandler : AbstractHandler
     {
         private static Regex INSTALL_LANGUAGE_REGEX = new Regex(@"^languages/(?<Code>\w+)/install$", RegexOptions.Compiled);
+        private readonly InstallService installService;
+
+        internal InstallRequestHandler(InstallService installService)
+        {
+            this.installService = installService;
+        }
+
+        /// <summary>
+        /// Whether the path asks for a language install.
+        /// </summary>
+        public static bool IsInstallRequest(string path) => INSTALL_LANGUAGE_REGEX.IsMatch(path);
 
         public override object ProcessGetRequest(string requestId, string path, Dictionary<string, string> searchParams)
         {
@@ -22,11 +33,10 @@ namespace MHM.Services
             {
                 var props = ParseProps(INSTALL_LANGUAGE_REGEX.Match(path));
                 String langCode = (string)props["Code"];
-                var installService = new InstallService();
                 // Cross-references are installed before the language itself, on every install
                 // request.
-                installService.InstallCrossReferences();
-                installService.InstallLanguage(langCode);
+                installService.InstallCrossReferences().GetAwaiter().GetResult();
+                installService.InstallLanguage(langCode).GetAwaiter().GetResult();
                 // Always answers true once both calls return. An exception from either call
                 // propagates to the caller.
                 return new WebViewResponse<bool>(requestId, path, true);

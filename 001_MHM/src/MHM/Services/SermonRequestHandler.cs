@@ -28,13 +28,13 @@ class SermonRequestHandler : AbstractHandler
     private static Regex SERMON_SEARCH_REGEX = new Regex(@"^languages/(?<Code>.+)/sermons/search", RegexOptions.Compiled);
 
     /// <summary>
-    /// Only the code "1" selects verse filtering; any other value, including non-numeric text,
-    /// falls back to NONE.
+    /// Only the code "1" selects the current sermon; any other value, including non-numeric text,
+    /// falls back to all sermons.
     /// </summary>
     private SermonSearchFilter ParseSearchFilter(string filter)
     {
         var filterCode = int.TryParse(filter, out var parsedCode) ? parsedCode : 0;
-        return filterCode == 1 ? SermonSearchFilter.BIBLE_VERSE : SermonSearchFilter.NONE;
+        return filterCode == 1 ? SermonSearchFilter.CurrentSermon : SermonSearchFilter.AllSermons;
     }
 
     /// <summary>
@@ -43,7 +43,7 @@ class SermonRequestHandler : AbstractHandler
     private SermonSearchMatch ParseSearchMatch(string filter)
     {
         var filterCode = int.TryParse(filter, out var parsedCode) ? parsedCode : 0;
-        return filterCode == 1 ? SermonSearchMatch.EXACT : SermonSearchMatch.ANY_WORDS;
+        return filterCode == 1 ? SermonSearchMatch.ExactPhrase : SermonSearchMatch.AllWords;
     }
 
     /// <summary>
@@ -86,10 +86,8 @@ class SermonRequestHandler : AbstractHandler
                 var pageNumber = parseIntParam(searchParams, "pageNumber", 1);
                 var pageSize = parseIntParam(searchParams, "pageSize", 50);
                 var sermonId = parseLongParam(searchParams, "sermonId", 0);
-                // Indexing throws if "filter" or "match" is absent from the query, unlike the
-                // parse helpers, which take defaults.
-                var filter = ParseSearchFilter(searchParams["filter"]);
-                var match = ParseSearchMatch(searchParams["match"]);
+                var filter = ParseSearchFilter(parseStringParam(searchParams, "filter", null));
+                var match = ParseSearchMatch(parseStringParam(searchParams, "match", null));
                 var results = sermonService.Search(searchText, filter, match, sermonId, pageNumber, pageSize);
                 return new WebViewResponse<SermonSearchResults>(requestId, path, results);
 

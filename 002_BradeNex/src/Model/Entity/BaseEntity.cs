@@ -25,7 +25,7 @@ namespace BradeNex.Model.Entity
         /// </summary>
         protected void AddTextValue(Document doc, string name, string value)
         {
-            doc.Add(new TextField(name, value, Field.Store.NO));
+            doc.Add(new TextField(name, value, Field.Store.YES));
         }
 
         protected string GetStringValue(Document doc, string name)
@@ -38,7 +38,7 @@ namespace BradeNex.Model.Entity
         /// </summary>
         protected void AddStringValue(Document doc, string name, string value)
         {
-            doc.Add(new StringField(name, value, Field.Store.NO));
+            doc.Add(new StringField(name, value, Field.Store.YES));
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace BradeNex.Model.Entity
 
         protected void AddIntValue(Document doc, string name, int value)
         {
-            doc.Add(new Int32Field(name, value, Field.Store.NO));
+            doc.Add(new Int32Field(name, value, Field.Store.YES));
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace BradeNex.Model.Entity
 
         protected void AddLongValue(Document doc, string name, long value)
         {
-            doc.Add(new Int64Field(name, value, Field.Store.NO));
+            doc.Add(new Int64Field(name, value, Field.Store.YES));
         }
     }
 }

@@ -69,7 +69,8 @@ namespace BradeNex.Model.Entity.Converter
                 VerseText = entity.VerseText,
                 StartingVerseNumber = entity.StartingVerseNumber,
                 EndingVerseNumber = entity.EndingVerseNumber,
-                ChapterNumber = entity.ChapterNumber
+                ChapterNumber = entity.ChapterNumber,
+                ReferenceText = entity.ReferenceText
             };
 
             return scripture;

@@ -1,0 +1,63 @@
+using BradeNex.Model;
+using BradeNex.Service;
+using Newtonsoft.Json.Linq;
+
+namespace MHM.Tests;
+
+[Collection("App")]
+public class InstallServiceTests(AppFixture app)
+{
+    [Fact]
+    public async Task InstallLanguage_InstallsItsContent_ThenAppliesAChangedSermon()
+    {
+        var installService = new InstallService();
+        await installService.InstallLanguage("en");
+
+        Assert.True(LanguageService.Instance.FindByCode("en")!.Installed);
+        Assert.Equal("KJV", Assert.Single(BibleVersionService.Instance.FetchBibleVersions("en")).Version);
+        Assert.Equal("In the beginning God created the heaven and the earth.",
+            BibleFacade.GetBibleService("en", "KJV")!.FetchVerse(1, 1, 1)!.Chapters[0].Verses[0].VerseText);
+        Assert.Equal("English Messages", MessageService.Instance.FindByCode("en")!.Name);
+        Assert.Equal(1, new CrossReferenceRevisionService().LatestRevision());
+
+        var sermonFile = Path.Combine(app.DataFolder, "en", "sermons", "1003.json");
+        var sermon = JObject.Parse(File.ReadAllText(sermonFile));
+        sermon["Revision"] = 2;
+        sermon["Blocks"]![0]!["Text"] = "Revised: the names of the children of Israel.";
+        File.WriteAllText(sermonFile, sermon.ToString());
+        await installService.InstallLanguage("en");
+
+        var sermons = new SermonService("en");
+        Assert.Equal(2, sermons.FetchSermonRevisions().Single(revision => revision.SermonId == 1003).Revision);
+        Assert.Equal("Revised: the names of the children of Israel.", sermons.FindBlocks("1963-07-21").Blocks[0].BlockText);
+        Assert.Equal(3, sermons.FindBlocks("1963-07-21").Blocks.Count);
+        Assert.StartsWith("Good morning, friends.", sermons.FindBlocks("1960-09-04").Blocks[0].BlockText);
+        Assert.Equal(3, sermons.FetchSermonCount());
+    }
+
+    [Fact]
+    public void UninstallLanguage_RemovesItsContent_AndItsSettingsOnlyWhenAsked()
+    {
+        app.EnsureInstalled("fr");
+        var installService = new InstallService();
+        var bible = BibleFacade.GetBibleService("fr", "LSG")!;
+        var bookmarks = new BibleBookmarkService("fr", "LSG");
+        var highlights = new SermonHighlightService("fr");
+        bookmarks.AddBookmark(new BibleBookmark { BookNumber = 1, ChapterNumber = 1, VerseNumber = 1, BookName = "Genèse" });
+        highlights.UpdateHighlights("1960-09-04", [new SermonHighlight { BlockNumber = 1, Segments = { new SermonHighlightSegment { SegmentId = 4, ColorId = 2 } } }]);
+
+        Assert.True(installService.UninstallLanguage("fr", false));
+        Assert.False(LanguageService.Instance.FindByCode("fr")!.Installed);
+        Assert.False(bible.InfobaseExists());
+        Assert.Empty(BibleVersionService.Instance.FetchBibleVersions("fr"));
+        Assert.False(new SermonService("fr").InfobaseExists());
+        Assert.Null(MessageService.Instance.FindByCode("fr"));
+        Assert.Single(bookmarks.FetchBookmarks());
+        Assert.Single(highlights.FetchHighlights("1960-09-04"));
+
+        app.EnsureInstalled("fr");
+        Assert.True(installService.UninstallLanguage("fr", true));
+        Assert.Empty(bookmarks.FetchBookmarks());
+        Assert.Empty(highlights.FetchHighlights("1960-09-04"));
+    }
+}
