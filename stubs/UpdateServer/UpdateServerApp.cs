@@ -1,3 +1,4 @@
+// Replacement for the update server, which can't be had here (stand-in): its API over a data folder.
 using System.IO.Compression;
 using BradeNex.DTO;
 using BradeNex.DTO.Converter;
@@ -124,7 +125,7 @@ public static class UpdateServerApp
         {
             var folder = PathOf(languageCode, "sermons");
             return System.IO.Directory.Exists(folder)
-                ? System.IO.Directory.GetFiles(folder, "*.json").Select(file => Read<SermonDTO>(file)).ToList()
+                ? System.IO.Directory.GetFiles(folder, "*.json").Select(file => JsonConvert.DeserializeObject<SermonDTO>(File.ReadAllText(file))!).ToList()
                 : new List<SermonDTO>();
         }
 
