@@ -67,8 +67,7 @@ namespace BradeNex.Service
         internal static string GetTempFilePath()
         {
             var fileName = Path.GetRandomFileName();
-            var tempPath = Directory.CreateDirectory(Path.Combine(GetParentFolder(), "temp")).FullName;
-            return Path.Combine(tempPath, fileName);
+            return Path.Combine(GetTempFolder(), fileName);
         }
 
         internal static string GetTempFilePath(string infobaseName, string name)
@@ -77,8 +76,15 @@ namespace BradeNex.Service
             // and name.
             var millis = J2N.Time.GetMillisecondsSinceUnixEpoch(DateTime.UtcNow);
             var fileName = $"{infobaseName}-{millis}-{name}";
-            var tempPath = Directory.CreateDirectory(Path.Combine(GetParentFolder(), "temp")).FullName;
-            return Path.Combine(tempPath, fileName);
+            return Path.Combine(GetTempFolder(), fileName);
+        }
+
+        /// <summary>
+        /// The "temp" folder under the parent folder, created if it is missing.
+        /// </summary>
+        private static string GetTempFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(GetParentFolder(), "temp")).FullName;
         }
 
         internal static DirectoryInfo GetInfobaseFolder(string infobaseName)
