@@ -27,6 +27,7 @@ public class PageTests(AppFixture app)
         var installed = Values(app.Get("languages"), "code");
         Assert.Contains("en", installed);
         Assert.DoesNotContain("de", installed);
+        // A regional code is left out, though it starts with a supported one.
         Assert.Equal(["en", "fr"], Values(app.Get("languages/available"), "code"));
         Assert.Equal("English", (string?)app.Get("languages/en")["payload"]!["name"]);
         Assert.Equal(404, (int)app.Get("languages/xx")["status"]!);
@@ -64,7 +65,7 @@ public class PageTests(AppFixture app)
     public void Messages_ListOneAndUnknown()
     {
         app.EnsureInstalled("en");
-        Assert.Equal(["de", "en", "fr"], Values(app.Get("messages"), "code"));
+        Assert.Equal(["de", "en", "es-MX", "fr"], Values(app.Get("messages"), "code"));
         Assert.Equal("English Messages", (string?)app.Get("messages/en")["payload"]!["name"]);
         Assert.Equal(404, (int)app.Get("messages/xx")["status"]!);
     }

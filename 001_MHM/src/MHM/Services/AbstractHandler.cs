@@ -105,14 +105,14 @@ namespace MHM.Services
 
         /// <summary>
         /// bool.TryParse accepts "true" or "false" in any letter case. Any other text returns
-        /// defaultValue. A missing key reads as false.
+        /// defaultValue, and so does a missing key.
         /// </summary>
         internal bool parseBooleanParam(Dictionary<string, string> searchParams, string name, bool defaultValue)
         {
             var param = "false";
             if (!searchParams.TryGetValue(name, out param))
             {
-                param = "false";
+                return defaultValue;
             }
             if (!bool.TryParse(param, out var myBool))
             {

@@ -13,7 +13,7 @@ namespace MHM.Services
     /// </summary>
     internal class LanguageRequestHandler : AbstractHandler
     {
-        private static readonly Regex SUPPORTED_LANGUAGES_REGEX = new Regex(@"^en|fr|fra|es|zh$", RegexOptions.Compiled);
+        private static readonly Regex SUPPORTED_LANGUAGES_REGEX = new Regex(@"^(en|fr|fra|es|zh)$", RegexOptions.Compiled);
         private static readonly Regex INSTALLED_LANGUAGES_REGEX = new Regex(@"^languages$", RegexOptions.Compiled);
         private static readonly Regex AVAILABLE_LANGUAGES_REGEX = new Regex(@"^languages/available$", RegexOptions.Compiled);
         private static readonly Regex LANGUAGE_REGEX = new Regex(@"^languages/(?<Code>\w+)$", RegexOptions.Compiled);
