@@ -1,4 +1,5 @@
 using BradeNex.Model;
+using BradeNex.Model.Entity;
 using BradeNex.Service;
 using Newtonsoft.Json.Linq;
 
@@ -33,6 +34,56 @@ public class InstallServiceTests(AppFixture app)
         Assert.Equal(3, sermons.FindBlocks("1963-07-21").Blocks.Count);
         Assert.StartsWith("Good morning, friends.", sermons.FindBlocks("1960-09-04").Blocks[0].BlockText);
         Assert.Equal(3, sermons.FetchSermonCount());
+    }
+
+    [Fact]
+    public async Task InstallLanguage_IsNotMarkedInstalled_WhenAPartFails()
+    {
+        // A Bible in the manifest whose download fails.
+        var manifestFile = Path.Combine(app.DataFolder, "fr", "manifest.json");
+        var manifest = File.ReadAllText(manifestFile);
+        var withMissingBible = JObject.Parse(manifest);
+        ((JArray)withMissingBible["Bibles"]!).Add(new JObject { ["Version"] = "XYZ", ["Name"] = "Missing", ["BuildDate"] = 20260101 });
+        File.WriteAllText(manifestFile, withMissingBible.ToString());
+        new InstallService().UninstallLanguage("fr", false);
+        try
+        {
+            Assert.False((bool)app.Get("languages/fr/install")["payload"]!);
+            Assert.False(LanguageService.Instance.FindByCode("fr")!.Installed);
+        }
+        finally
+        {
+            File.WriteAllText(manifestFile, manifest);
+        }
+
+        // A changed sermon that the server lists but whose download fails.
+        app.EnsureInstalled("en");
+        var unexported = Path.Combine(app.DataFolder, "en", "sermons", "unexported.json");
+        var sermon = JObject.Parse(File.ReadAllText(Path.Combine(app.DataFolder, "en", "sermons", "1001.json")));
+        sermon["Id"] = 1009;
+        File.WriteAllText(unexported, sermon.ToString());
+        try
+        {
+            Assert.False(await new InstallService().InstallLanguage("en"));
+        }
+        finally
+        {
+            File.Delete(unexported);
+        }
+    }
+
+    [Fact]
+    public void BibleVersions_WithOneVersionCodeInTwoLanguages_KeepEachLanguagesEntry()
+    {
+        app.EnsureInstalled("en");
+        var versions = BibleVersionService.Instance;
+        versions.SaveBibleVersion(new BibleVersionEntity { LanguageCode = "fr", Version = "KJV", Name = "KJV en français", UpdatedOn = 20270101 });
+        Assert.Equal("King James Version", versions.FetchBibleVersion("en", "KJV")!.Name);
+        Assert.Equal("KJV en français", versions.FetchBibleVersion("fr", "KJV")!.Name);
+
+        versions.DeleteBibleVersion("fr", "KJV");
+        Assert.Null(versions.FetchBibleVersion("fr", "KJV"));
+        Assert.Equal("King James Version", versions.FetchBibleVersion("en", "KJV")!.Name);
     }
 
     [Fact]

@@ -45,4 +45,26 @@ public class QueryRulesTests(AppFixture app)
         var scripture = Assert.Single(BibleFacade.GetBibleService("en", "KJV")!.Search("book:john light", BibleSearchFilter.Bible, BibleSearchMatch.AllWords).Scriptures);
         Assert.Equal("John 1:4", scripture.ReferenceText);
     }
+
+    [Fact]
+    public void LookupsAndSearches_ReleaseTheIndexesTheyOpen()
+    {
+        app.EnsureInstalled("en");
+        var sermons = new SermonService("en");
+        var bible = BibleFacade.GetBibleService("en", "KJV")!;
+        void LookUpAndSearch()
+        {
+            LanguageService.Instance.FindByCode("en");
+            LanguageService.Instance.FetchAllLanguages();
+            sermons.FetchSermonCount();
+            sermons.Search("light", SermonSearchFilter.AllSermons, SermonSearchMatch.AllWords);
+            bible.Search("light", BibleSearchFilter.Bible, BibleSearchMatch.AllWords);
+        }
+        static int MappedIndexFiles() => File.ReadAllLines("/proc/self/maps").Count(line => line.Contains("/indexes/"));
+
+        LookUpAndSearch();
+        var mapped = MappedIndexFiles();
+        for (var i = 0; i < 10; i++) LookUpAndSearch();
+        Assert.Equal(mapped, MappedIndexFiles());
+    }
 }

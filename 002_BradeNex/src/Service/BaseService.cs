@@ -45,15 +45,15 @@ namespace BradeNex.Service
                             var tempFile = PlatformService.GetTempFilePath(GetInfobaseName(), entry.Name);
                             // Overwrites any leftover temp file of the same name.
                             entry.ExtractToFile(tempFile, true);
-                            using (var fileStream2 = File.OpenRead(tempFile))
+                            using (var fileStream2 = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose))
                             {
                                 using (var reader = new StreamReader(fileStream2))
                                 {
                                     string jsonString = await reader.ReadToEndAsync();
                                     if (!processFile(indexWriter, entry.Name, jsonString))
                                     {
-                                        // An early return or exception skips File.Delete, so the
-                                        // temp file stays.
+                                        // The temp file is deleted when its stream closes, on an
+                                        // early return or exception too.
                                         return false;
                                     }
                                 }
@@ -165,7 +165,7 @@ namespace BradeNex.Service
         {
             try
             {
-                var indexReader = GetIndexReader();
+                using var indexReader = GetIndexReader();
                 if (indexReader == null)
                 {
                     return new List<T>();
@@ -202,7 +202,7 @@ namespace BradeNex.Service
         {
             try
             {
-                var indexReader = GetIndexReader();
+                using var indexReader = GetIndexReader();
                 if (indexReader == null)
                 {
                     return -1;
@@ -233,7 +233,7 @@ namespace BradeNex.Service
         {
             try
             {
-                var indexReader = GetIndexReader();
+                using var indexReader = GetIndexReader();
                 if (indexReader == null)
                 {
                     return null;

@@ -72,7 +72,7 @@ namespace BradeNex.Service
             // and optionally exact phrase.
 
             // Create the query using a LUCENE analyzer.
-            Analyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48, (CharArraySet)null);
+            using Analyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48, (CharArraySet)null);
             AnalyzingQueryParser parser = new AnalyzingQueryParser(LuceneVersion.LUCENE_48, ScriptureAttribute.VerseText.ToString(), analyzer)
             {
                 DefaultOperator = Operator.AND,
@@ -145,7 +145,7 @@ namespace BradeNex.Service
                 query = booleanQuery;
             }
 
-            IndexReader indexReader = GetIndexReader();
+            using IndexReader indexReader = GetIndexReader();
             if (indexReader == null)
             {
                 return new BibleSearchResults();

@@ -46,11 +46,17 @@ namespace BradeNex.Service
                             }
                             else if (bibleVersion.UpdatedOn > savedEntity.UpdatedOn)
                             {
-                                // The match is on Version alone, so the same version string under
-                                // another language would be replaced as well.
-                                Term term = new Term("Version", bibleVersion.Version);
-                                writer.UpdateDocument(term, bibleVersion.GetDocument());
+                                // The match is on language and version, so the same version
+                                // string under another language keeps its own entry.
+                                writer.DeleteDocuments(new BooleanQuery
+                                {
+                                    { new TermQuery(new Term("LanguageCode", bibleVersion.LanguageCode)), Occur.MUST },
+                                    { new TermQuery(new Term("Version", bibleVersion.Version)), Occur.MUST }
+                                });
+                                writer.AddDocument(bibleVersion.GetDocument());
                             }
+                            // Commit only after the internal save.
+                            writer.Commit();
                         }
                     }
                     catch (Exception ex)
@@ -59,8 +65,7 @@ namespace BradeNex.Service
 
                         if (writer != null)
                         {
-                            // Rollback discards the pending changes; the commit in finally then
-                            // runs on a writer that has already been rolled back.
+                            // Rollback discards the pending changes and closes the writer.
                             writer.Rollback();
                         }
                     }
@@ -68,8 +73,6 @@ namespace BradeNex.Service
                     {
                         if (writer != null)
                         {
-                            // Commit only after the internal save.
-                            writer.Commit();
                             writer.Dispose();
                         }
                     }
@@ -77,7 +80,7 @@ namespace BradeNex.Service
             }
         }
 
-        internal void DeleteBibleVersion(string bibleVersion)
+        internal void DeleteBibleVersion(string languageCode, string bibleVersion)
         {
             lock (this)
             {
@@ -87,8 +90,13 @@ namespace BradeNex.Service
                     {
                         if (writer != null)
                         {
-                            Term term = new Term("Version", bibleVersion);
-                            writer.DeleteDocuments(term);
+                            writer.DeleteDocuments(new BooleanQuery
+                            {
+                                { new TermQuery(new Term("LanguageCode", languageCode)), Occur.MUST },
+                                { new TermQuery(new Term("Version", bibleVersion)), Occur.MUST }
+                            });
+                            // Commit only after the internal save.
+                            writer.Commit();
                         }
                     }
                     catch (Exception)
@@ -105,8 +113,6 @@ namespace BradeNex.Service
                     {
                         if (writer != null)
                         {
-                            // Commit only after the internal save.
-                            writer.Commit();
                             writer.Dispose();
                         }
                     }
@@ -151,9 +157,9 @@ namespace BradeNex.Service
 
         internal BibleVersionEntity? FetchBibleVersionInternal(String languageCode, String bibleVersion)
         {
-            // Looks up by Version only; languageCode takes no part in the query.
             BooleanQuery query = new BooleanQuery
             {
+                { new TermQuery(new Lucene.Net.Index.Term("LanguageCode", languageCode)), Occur.MUST },
                 { new TermQuery(new Lucene.Net.Index.Term("Version", bibleVersion)), Occur.MUST }
             };
             // Sorting by UpdatedOn in descending order returns the newest entry if more than one

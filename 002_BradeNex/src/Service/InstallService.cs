@@ -86,17 +86,17 @@ namespace BradeNex.Service
 
         /// <summary>
         /// Order matters: cross references first, then every Bible in the manifest, then the
-        /// message index, and only after all of these is the language marked installed.
+        /// message index, and only when all of these succeed is the language marked installed.
         /// </summary>
-        public async Task InstallLanguage(string languageCode)
+        public async Task<bool> InstallLanguage(string languageCode)
         {
             InstallTitle = "Checking...";
             InstallStatus = "";
             InstallProgress = 0;
 
-            // The result is ignored, so a failed cross-reference install does not stop the
-            // language install.
-            await InstallCrossReferences();
+            // A failed cross-reference install does not stop the rest of the install, but the
+            // language is then not marked installed.
+            bool installed = await InstallCrossReferences();
 
             ManifestService manifestService = new ManifestService();
             var manifest = await manifestService.FetchManifest(languageCode);
@@ -104,21 +104,25 @@ namespace BradeNex.Service
             // installed.
             if (manifest == null)
             {
-                return;
+                return false;
             }
 
-            // A Bible that fails to install returns false, but the loop carries on and the
-            // language is still marked installed.
+            // A Bible that fails to install returns false; the loop carries on, but the language
+            // is not marked installed.
             foreach (BibleManifestDTO bible in manifest.Bibles)
             {
-                await InstallBible(bible);
+                installed &= await InstallBible(bible);
                 // Blocks the calling thread for half a second between Bibles rather than awaiting
                 // a delay.
                 Thread.Sleep(500);
             }
-            await InstallMessage(manifest.Message);
+            installed &= await InstallMessage(manifest.Message);
 
-            languageService.SetInstalled(languageCode);
+            if (installed)
+            {
+                languageService.SetInstalled(languageCode);
+            }
+            return installed;
         }
 
         /// <summary>
@@ -170,7 +174,8 @@ namespace BradeNex.Service
                 }
                 catch (Exception e)
                 {
-                    // On failure the temporary file is left in place.
+                    // On failure the temporary file is deleted as well.
+                    File.Delete(filePath);
                     logger.Error($"languageCode={bibleManifestDTO.LanguageCode}, bibleVersion={bibleManifestDTO.Version},error={e}", e);
                     return false;
                 }
@@ -209,6 +214,7 @@ namespace BradeNex.Service
         {
             MessageService messageService = MessageService.Instance;
             SermonService sermonService = new SermonService(messageManifestDTO.LanguageCode);
+            string filePath = Path.Combine(PlatformService.GetParentFolder(), Path.GetTempFileName());
             try
             {
                 InstallTitle = "Installing";
@@ -219,7 +225,6 @@ namespace BradeNex.Service
                     InstallProgress = percentage;
                 });
 
-                string filePath = Path.Combine(PlatformService.GetParentFolder(), Path.GetTempFileName());
                 string url = messageManifestDTO.URL;
 
                 // Download the file
@@ -238,6 +243,7 @@ namespace BradeNex.Service
             }
             catch (Exception e)
             {
+                File.Delete(filePath);
                 logger.Error($"languageCode={messageManifestDTO.LanguageCode}, error={e}", e);
                 return false;
             }
@@ -317,9 +323,11 @@ namespace BradeNex.Service
                     while (!downloadTask.IsCompleted)
                     {
                         // Polls every 100 ms while blocking the thread. A failed download still
-                        // leaves the loop, and its exception is not rethrown here.
+                        // leaves the loop; its file is deleted and its exception rethrown below.
                         Thread.Sleep(100);
                     }
+                    if (downloadTask.IsFaulted) File.Delete(filePath);
+                    await downloadTask;
 
                     // Import the file into the index
                     await sermonService.ImportSermonFile(filePath);
@@ -378,8 +386,8 @@ namespace BradeNex.Service
                     // Download the file
                     Task downloadTask = Task.Run(() =>
                     {
-                        // As with sermon updates, the download task's exception is not observed,
-                        // so SaveIndex runs even after a failed download.
+                        // As with sermon updates, a failed download deletes its file and is
+                        // rethrown before SaveIndex.
                         return downloadManager.DownloadAsync(filePath, latestAvailableRevision.URL, downloadProgress);
                     });
                     // wait for download
@@ -387,6 +395,8 @@ namespace BradeNex.Service
                     {
                         Thread.Sleep(100);
                     }
+                    if (downloadTask.IsFaulted) File.Delete(filePath);
+                    await downloadTask;
 
                     // Extract and save the file
                     CrossReferenceService crossReferenceService = new CrossReferenceService(latestAvailableRevision.Revision);
@@ -440,7 +450,7 @@ namespace BradeNex.Service
                 bibleService.DeleteIndex();
 
                 // Delete the BibleVersion
-                bibleVersionService.DeleteBibleVersion(bibleVersion.Version);
+                bibleVersionService.DeleteBibleVersion(languageCode, bibleVersion.Version);
 
                 // User bookmarks and highlights are removed only when the caller asks for it.
                 if (deleteSettings)

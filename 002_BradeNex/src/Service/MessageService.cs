@@ -56,8 +56,7 @@ namespace BradeNex.Service
         }
 
         /// <summary>
-        /// Runs delete, then commit, inside one lock. After a rollback, the finally block still
-        /// calls Commit on the same writer.
+        /// Runs delete, then commit, inside one lock. A failed delete is rolled back and rethrown.
         /// </summary>
         internal void DeleteMessage(string languageCode)
         {
@@ -70,6 +69,7 @@ namespace BradeNex.Service
                     {
                         var query = new Term("LanguageCode", languageCode);
                         writer.DeleteDocuments(query);
+                        writer.Commit();
                     }
                 }
                 catch (Exception)
@@ -81,7 +81,6 @@ namespace BradeNex.Service
                 {
                     if (writer is not null)
                     {
-                        writer.Commit();
                         // The writer is also disposed by its using declaration, so Dispose runs
                         // twice.
                         writer.Dispose();

@@ -145,7 +145,7 @@ namespace BradeNex.Service
             const string keyField = "BlockText";
             // An empty stop-word set keeps words like "the" searchable, which phrase matching
             // needs.
-            Analyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48, CharArraySet.EMPTY_SET);
+            using Analyzer analyzer = new StandardAnalyzer(LuceneVersion.LUCENE_48, CharArraySet.EMPTY_SET);
             QueryParser parser = new AnalyzingQueryParser(LuceneVersion.LUCENE_48, keyField, analyzer)
             {
                 DefaultOperator = Operator.AND,
@@ -191,7 +191,7 @@ namespace BradeNex.Service
                 }
             }
 
-            var indexReader = GetIndexReader();
+            using var indexReader = GetIndexReader();
             if (indexReader == null) return new SermonSearchResults();
 
             var searcher = new MHIndexSearcher(indexReader);

@@ -28,7 +28,7 @@ public class DownloadManager
             throw new Exception($"Error in download: {response.StatusCode}");
         }
 
-        // With no Content-Length, total is -1 and the computed progress is negative.
+        // With no Content-Length, total is -1 and no progress is reported.
         var total = response.Content.Headers.ContentLength ?? -1;
         double progressValue = 0;
 
@@ -41,7 +41,7 @@ public class DownloadManager
 
             // The file is truncated or created here, so a failed or cancelled download leaves a
             // partial file.
-            var output = new FileStream(filePath, FileMode.Create);
+            using var output = new FileStream(filePath, FileMode.Create);
 
             do
             {
@@ -62,7 +62,7 @@ public class DownloadManager
                     var currentProgress = Math.Round(System.Convert.ToDouble(1.0 * totalRead) / total, 2);
                     // Reporting only on change limits updates to about 100, one per rounded
                     // percent.
-                    if (progress != null && currentProgress != progressValue)
+                    if (progress != null && total > 0 && currentProgress != progressValue)
                     {
                         progressValue = currentProgress;
                         progress.Report(progressValue);

@@ -36,10 +36,10 @@ namespace MHM.Services
                 // Cross-references are installed before the language itself, on every install
                 // request.
                 installService.InstallCrossReferences().GetAwaiter().GetResult();
-                installService.InstallLanguage(langCode).GetAwaiter().GetResult();
-                // Always answers true once both calls return. An exception from either call
-                // propagates to the caller.
-                return new WebViewResponse<bool>(requestId, path, true);
+                var installed = installService.InstallLanguage(langCode).GetAwaiter().GetResult();
+                // Answers whether the language was installed once both calls return. An exception
+                // from either call propagates to the caller.
+                return new WebViewResponse<bool>(requestId, path, installed);
             }
             return base.ProcessGetRequest(requestId, path, searchParams);
         }
