@@ -58,7 +58,6 @@ namespace BradeNex.Service
                                     }
                                 }
                             }
-                            File.Delete(tempFile);
 
                             if (progressHandler != null)
                             {

@@ -48,11 +48,7 @@ namespace BradeNex.Service
                             {
                                 // The match is on language and version, so the same version
                                 // string under another language keeps its own entry.
-                                writer.DeleteDocuments(new BooleanQuery
-                                {
-                                    { new TermQuery(new Term("LanguageCode", bibleVersion.LanguageCode)), Occur.MUST },
-                                    { new TermQuery(new Term("Version", bibleVersion.Version)), Occur.MUST }
-                                });
+                                writer.DeleteDocuments(VersionQuery(bibleVersion.LanguageCode, bibleVersion.Version));
                                 writer.AddDocument(bibleVersion.GetDocument());
                             }
                             // Commit only after the internal save.
@@ -90,11 +86,7 @@ namespace BradeNex.Service
                     {
                         if (writer != null)
                         {
-                            writer.DeleteDocuments(new BooleanQuery
-                            {
-                                { new TermQuery(new Term("LanguageCode", languageCode)), Occur.MUST },
-                                { new TermQuery(new Term("Version", bibleVersion)), Occur.MUST }
-                            });
+                            writer.DeleteDocuments(VersionQuery(languageCode, bibleVersion));
                             // Commit only after the internal save.
                             writer.Commit();
                         }
@@ -157,17 +149,26 @@ namespace BradeNex.Service
 
         internal BibleVersionEntity? FetchBibleVersionInternal(String languageCode, String bibleVersion)
         {
-            BooleanQuery query = new BooleanQuery
-            {
-                { new TermQuery(new Lucene.Net.Index.Term("LanguageCode", languageCode)), Occur.MUST },
-                { new TermQuery(new Lucene.Net.Index.Term("Version", bibleVersion)), Occur.MUST }
-            };
+            BooleanQuery query = VersionQuery(languageCode, bibleVersion);
             // Sorting by UpdatedOn in descending order returns the newest entry if more than one
             // shares the version.
             Sort sort = new Sort(new SortField("UpdatedOn", SortFieldType.INT64, true));
 
             List<BibleVersionEntity> entities = FetchListInternal<BibleVersionEntity>(query, 1, sort);
             return entities.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// One language's entry for a version: the same version string may stand in several
+        /// languages.
+        /// </summary>
+        private static BooleanQuery VersionQuery(string languageCode, string bibleVersion)
+        {
+            return new BooleanQuery
+            {
+                { new TermQuery(new Term("LanguageCode", languageCode)), Occur.MUST },
+                { new TermQuery(new Term("Version", bibleVersion)), Occur.MUST }
+            };
         }
 
         protected override string GetInfobaseName()
