@@ -12,7 +12,7 @@ public BibleBook()
 }
 #endregion
 
-#region properities
+#region properties
 public int BookNumber { get; set; }
     public string BookName { get; set; } = string.Empty;
     public List<BibleChapter> Chapters { get; set; } = new();

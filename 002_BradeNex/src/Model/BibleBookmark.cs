@@ -12,7 +12,7 @@ public BibleBookmark()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int BookNumber { get; set; }
     public int ChapterNumber { get; set; }
     public int VerseNumber { get; set; }

@@ -12,7 +12,7 @@ public BibleChapter()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int ChapterNumber { get; set; }
     public BibleChapterNav PreviousChapter { get; set; } = new();
     public BibleChapterNav NextChapter { get; set; } = new();

@@ -12,7 +12,7 @@ public BibleChapterNav()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int BookNumber { get; set; }
     public int ChapterNumber { get; set; }
 

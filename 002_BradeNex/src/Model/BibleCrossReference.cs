@@ -13,7 +13,7 @@ public BibleCrossReference()
 }
 #endregion
 
-    #region properities
+    #region properties
 public List<BibleCrossReferenceChapter> Chapters { get; set; } = new();
 
 #endregion

@@ -12,7 +12,7 @@ public BibleCrossReferenceCount()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int StartingVerseNumber { get; set; }
     public int Count { get; set; }
 

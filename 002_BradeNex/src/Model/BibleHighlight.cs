@@ -12,7 +12,7 @@ public BibleHighlight()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int VerseNumber { get; set; }
     public long ColorId { get; set; }
 

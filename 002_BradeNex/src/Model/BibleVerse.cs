@@ -12,7 +12,7 @@ public BibleVerse()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int StartingVerseNumber { get; set; }
     public int EndingVerseNumber { get; set; }
     public string VerseText { get; set; } = string.Empty;

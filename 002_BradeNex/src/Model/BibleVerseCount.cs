@@ -12,7 +12,7 @@ public BibleVerseCount()
 }
 #endregion
 
-    #region properities
+    #region properties
 public int BookNumber { get; set; }
     public int ChapterNumber { get; set; }
     public int Count { get; set; }

@@ -13,7 +13,7 @@ public Quote()
 }
 #endregion
 
-    #region properities
+    #region properties
 public long SermonId { get; set; }
     public long BlockId { get; set; }
     public int BlockNumber { get; set; }

@@ -17,7 +17,7 @@ public Sermon()
 }
 #endregion
 
-    #region Properities
+    #region Properties
  public long Id { get; set; }
     public string LanguageCode { get; set; } = string.Empty;
     public string DateCode { get; set; } = string.Empty;

@@ -12,7 +12,7 @@ public SermonBlock()
 }
 #endregion
 
-    #region Properities
+    #region Properties
  public long BlockId { get; set; }
     public int BlockNumber { get; set; }
     public string BlockText { get; set; } = string.Empty;

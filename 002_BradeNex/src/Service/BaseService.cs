@@ -45,9 +45,9 @@ namespace BradeNex.Service
                             var tempFile = PlatformService.GetTempFilePath(GetInfobaseName(), entry.Name);
                             // Overwrites any leftover temp file of the same name.
                             entry.ExtractToFile(tempFile, true);
-                            using (var fileStream2 = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose))
+                            using (var tempFileStream = new FileStream(tempFile, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, FileOptions.DeleteOnClose))
                             {
-                                using (var reader = new StreamReader(fileStream2))
+                                using (var reader = new StreamReader(tempFileStream))
                                 {
                                     string jsonString = await reader.ReadToEndAsync();
                                     if (!processFile(indexWriter, entry.Name, jsonString))

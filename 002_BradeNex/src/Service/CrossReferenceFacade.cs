@@ -57,7 +57,7 @@ public class CrossReferenceFacade
     // this language are dropped.
     var sermonIds = _sermonService.FetchSermonIds();
 
-    var tempReferences = _crossReferenceService
+    var verseReferences = _crossReferenceService
       .FetchVerseReferences(scriptureEntity.VerseIds)
       .Where(entity => sermonIds.Contains(entity.SermonId));
 
@@ -65,7 +65,7 @@ public class CrossReferenceFacade
     // that pages do not shift between calls.
     var crossReferences = new List<CrossReferenceEntity>();
     sermonIds.ForEach(sermonId => {
-      crossReferences.AddRange(tempReferences
+      crossReferences.AddRange(verseReferences
         .Where(cr => cr.SermonId == sermonId)
         .OrderBy(cr => cr.BlockNumber));
     });
@@ -168,7 +168,7 @@ public class CrossReferenceFacade
     };
 
     foreach (var entity in entities) {
-      var xrInfo = new BibleCrossReference();
+      var crossReference = new BibleCrossReference();
       var scriptures = _bibleService.FetchVerses(entity.VerseIds);
       if (scriptures.Any()) {
         // Nests the verses by book, then chapter, then starting verse, with each chapter getting
@@ -176,9 +176,9 @@ public class CrossReferenceFacade
         foreach (var book in scriptures.DistinctBy(x => x.BookNumber).OrderBy(y => y.BookNumber)) {
           foreach (var chapter in scriptures.Where(x => x.BookNumber == book.BookNumber).DistinctBy(y => y.ChapterNumber).OrderBy(x => x.ChapterNumber)) {
             var verses = scriptures.Where(x => x.BookNumber == chapter.BookNumber && x.ChapterNumber == chapter.ChapterNumber).OrderBy(x => x.StartingVerseNumber);
-	    BibleCrossReference.BibleCrossReferenceChapter reference = ScriptureEntityConverter.ToBibleCrossReferenceChaptere(verses.First());
+	    BibleCrossReference.BibleCrossReferenceChapter reference = ScriptureEntityConverter.ToBibleCrossReferenceChapter(verses.First());
 	    reference.ReferenceText = CrossReferenceHelper.BuildScriptureReference(book.BookName, chapter.ChapterNumber, verses);
-	    xrInfo.Chapters.Add(reference);
+	    crossReference.Chapters.Add(reference);
 	      
 	    foreach (var scripture in verses) {
 	      var verse = ScriptureEntityConverter.ToBibleVerse(scripture);
@@ -187,7 +187,7 @@ public class CrossReferenceFacade
           }
         }
 
-        results.CrossReferences.Add(xrInfo);
+        results.CrossReferences.Add(crossReference);
       }
     }
 

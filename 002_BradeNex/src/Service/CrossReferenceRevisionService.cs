@@ -34,7 +34,7 @@ public class CrossReferenceRevisionService : BaseService
       var deserialized = JsonConvert.DeserializeObject<CrossReferenceRevisionDTO[]>(response);
 
       return deserialized != null ?
-        deserialized.ToList().ConvertAll(CrossReferenceRevisionDTOConverter.ToCrossReferenceEntity) :
+        deserialized.ToList().ConvertAll(CrossReferenceRevisionDTOConverter.ToCrossReferenceRevisionEntity) :
 	new List<CrossReferenceRevisionEntity>();
     }
     catch (Exception ex) {

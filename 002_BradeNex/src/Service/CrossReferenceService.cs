@@ -88,7 +88,7 @@ public class CrossReferenceService : BaseService
     var sort = new Sort(new SortField("BlockNumber", SortFieldType.INT32));
     var list = FetchListInternal<CrossReferenceEntity>(query, MAX_CROSS_REFERENCES, sort);
 
-    var map = new Dictionary<int, int> {};;
+    var map = new Dictionary<int, int> {};
     foreach (var entity in list) {
       if (!map.ContainsKey(entity.BlockNumber)) {
         map[entity.BlockNumber] = 0;

@@ -27,15 +27,15 @@ namespace BradeNex.Service
                 {
                     var data = await client.GetStringAsync(PlatformService.GetManifestURL(languageCode));
 
-                    ManifestDTO? packageDTO = JsonConvert.DeserializeObject<ManifestDTO>(data);
-                    if (packageDTO != null)
+                    ManifestDTO? manifestDTO = JsonConvert.DeserializeObject<ManifestDTO>(data);
+                    if (manifestDTO != null)
                     {
                         // Assumes Message and Bibles are present in the JSON; if they are missing,
                         // the NullReferenceException is caught and null is returned.
-                        packageDTO.Message.LanguageCode = languageCode;
-                        packageDTO.Bibles.ForEach(bible => bible.LanguageCode = languageCode);
+                        manifestDTO.Message.LanguageCode = languageCode;
+                        manifestDTO.Bibles.ForEach(bible => bible.LanguageCode = languageCode);
                     }
-                    return packageDTO;
+                    return manifestDTO;
                 }
             }
             catch (Exception ex)

@@ -11,7 +11,7 @@ namespace BradeNex.Service
     /// </summary>
     public class MessageService : BaseService
     {
-        private static readonly int MAX_BIBLE_VERSIONS = 200;
+        private static readonly int MAX_MESSAGES = 200;
 
         private static MessageService instance = new MessageService();
         public static MessageService Instance { get => instance; }
@@ -94,7 +94,7 @@ namespace BradeNex.Service
             Query query = new MatchAllDocsQuery();
             Sort sort = new Sort(new SortField("Name", SortFieldType.STRING));
 
-            return FetchListInternal<MessageEntity>(query, MAX_BIBLE_VERSIONS, sort)
+            return FetchListInternal<MessageEntity>(query, MAX_MESSAGES, sort)
                 .ConvertAll(MessageEntityConverter.ToMessage);
         }
 

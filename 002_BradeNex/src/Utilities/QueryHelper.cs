@@ -129,22 +129,22 @@ namespace BradeNex.Utilities
 
         public static string RenameSermonFieldNames(string searchTerms)
         {
-            return RenameDocumemntFieldNames(searchTerms, SermonFieldNameRegexList);
+            return RenameDocumentFieldNames(searchTerms, SermonFieldNameRegexList);
         }
 
         public static string RenameBibleFieldNames(string searchTerms)
         {
-            return RenameDocumemntFieldNames(searchTerms, BibleFieldNameRegexList);
+            return RenameDocumentFieldNames(searchTerms, BibleFieldNameRegexList);
         }
 
         /// <summary>
         /// Replacements run in dictionary order, each over the output of the previous one.
         /// </summary>
-        private static string RenameDocumemntFieldNames(string searchTerms, Dictionary<string, Regex> FieldNameRegexList)
+        private static string RenameDocumentFieldNames(string searchTerms, Dictionary<string, Regex> fieldNameRegexList)
         {
-            foreach (var key in FieldNameRegexList.Keys)
+            foreach (var key in fieldNameRegexList.Keys)
             {
-                searchTerms = FieldNameRegexList[key].Replace(searchTerms, $"{key}:");
+                searchTerms = fieldNameRegexList[key].Replace(searchTerms, $"{key}:");
             }
 
             return searchTerms;

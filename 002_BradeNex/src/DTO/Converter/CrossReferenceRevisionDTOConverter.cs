@@ -7,10 +7,9 @@ namespace BradeNex.DTO.Converter
     internal class CrossReferenceRevisionDTOConverter
     {
         /// <summary>
-        /// Only revision and URL are copied; the name says cross reference but the result is a
-        /// revision entity.
+        /// Only revision and URL are copied.
         /// </summary>
-        public static CrossReferenceRevisionEntity ToCrossReferenceEntity(CrossReferenceRevisionDTO dto)
+        public static CrossReferenceRevisionEntity ToCrossReferenceRevisionEntity(CrossReferenceRevisionDTO dto)
         {
             return new CrossReferenceRevisionEntity
             {

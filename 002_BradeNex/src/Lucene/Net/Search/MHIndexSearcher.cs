@@ -7,8 +7,8 @@ namespace Lucene.Net.Search
         /// </summary>
         private const int MAX_HITS = Int32.MaxValue;
 
-        public MHIndexSearcher(Lucene.Net.Index.IndexReader r)
-            : base(r)
+        public MHIndexSearcher(Lucene.Net.Index.IndexReader reader)
+            : base(reader)
         {
         }
 

@@ -80,7 +80,7 @@ namespace BradeNex.Model.Entity.Converter
         /// The starting verse stands for the whole range; the reference text is built from the book
         /// name, chapter and entity.
         /// </summary>
-        public static BibleCrossReference.BibleCrossReferenceChapter ToBibleCrossReferenceChaptere(ScriptureEntity entity)
+        public static BibleCrossReference.BibleCrossReferenceChapter ToBibleCrossReferenceChapter(ScriptureEntity entity)
         {
             var chapter = new BibleCrossReference.BibleCrossReferenceChapter()
             {
