@@ -13,7 +13,6 @@ using Lucene.Net.Search.Highlight;
 using Lucene.Net.Util;
 using BradeNex.Utilities.Enums;
 using BradeNex.Utilities.Lucene;
-using System.Data.SqlTypes;
 using System.IO;
 using System.IO.Compression;
 
@@ -341,12 +340,7 @@ namespace BradeNex.Service
                 { NumericRangeQuery.NewInt32Range("ChapterNumber", chapter, chapter, true, true), Occur.MUST },
                 { NumericRangeQuery.NewInt32Range("StartingVerseNumber", verse, verse, true, true), Occur.MUST }
             };
-            ScriptureEntity? entity = FindOneInternal<ScriptureEntity>(query);
-            if (entity != null)
-            {
-                return entity;
-            }
-            return null;
+            return FindOneInternal<ScriptureEntity>(query);
         }
 
         internal List<ScriptureEntity> FetchVerses(List<int> verseIds)

@@ -1,4 +1,3 @@
-using J2N.Threading.Atomic;
 using BradeNex.DTO;
 using BradeNex.DTO.Converter;
 using BradeNex.Model;

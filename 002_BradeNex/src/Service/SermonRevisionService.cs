@@ -54,8 +54,7 @@ namespace BradeNex.Service
                 {
                     return new List<SermonRevisionEntity>();
                 }
-                var entities = dtos.ConvertAll(SermonRevisionDTOConverter.ToSermonRevisionEntity);
-                return entities;
+                return dtos.ConvertAll(SermonRevisionDTOConverter.ToSermonRevisionEntity);
             }
             catch (Exception ex)
             {

@@ -31,7 +31,7 @@ namespace BradeNex.Service
     /// </summary>
     public class SermonService : BaseService
     {
-        #region constancts
+        #region constants
 
         /// <summary>
         /// Upper bound on a requested page size, whatever the caller asks.
@@ -180,14 +180,13 @@ namespace BradeNex.Service
                 // searched.
                 if (sermonId > 0)
                 {
-                    var boolQuery = new BooleanQuery
+                    query = new BooleanQuery
                     {
                         {query, Occur.MUST},
                         {
                             NumericRangeQuery.NewInt64Range("SermonId", sermonId, sermonId, true, true), Occur.MUST
                         }
                     };
-                    query = boolQuery;
                 }
             }
 

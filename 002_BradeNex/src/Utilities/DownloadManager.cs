@@ -59,7 +59,7 @@ public class DownloadManager
 
                     totalRead += read;
 
-                    var currentProgress = Math.Round(System.Convert.ToDouble(1.0 * totalRead) / total, 2);
+                    var currentProgress = Math.Round(1.0 * totalRead / total, 2);
                     // Reporting only on change limits updates to about 100, one per rounded
                     // percent.
                     if (progress != null && total > 0 && currentProgress != progressValue)

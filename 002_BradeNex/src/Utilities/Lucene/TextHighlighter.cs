@@ -25,7 +25,7 @@ namespace BradeNex.Utilities.Lucene
 
         public string GetHighlightedText(string text)
         {
-            var tokenStream = analyzer!.GetTokenStream(fieldName, text);
+            var tokenStream = analyzer.GetTokenStream(fieldName, text);
             // Returns at most the single best fragment, merging contiguous fragments, from up to
             // 1000 fragments.
             var fragments = highlighter.GetBestTextFragments(tokenStream, text, true, 1000);
