@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using MHM.Services;
-
 namespace MHM.Services
 {
     /// <summary>
@@ -60,9 +58,9 @@ namespace MHM.Services
             // skip the first group, which will be the entire match
             for (var i = 1; i < match.Groups.Count; i++)
             {
-                if (Int32.TryParse(match.Groups[i].Value, out var temp))
+                if (Int32.TryParse(match.Groups[i].Value, out var number))
                 {
-                    props.Add(match.Groups[i].Name, temp);
+                    props.Add(match.Groups[i].Name, number);
                 }
                 else
                 {
@@ -91,16 +89,15 @@ namespace MHM.Services
         /// </summary>
         internal int parseIntParam(Dictionary<string, string> searchParams, string name, int defaultValue)
         {
-            var param = "";
-            if (!searchParams.TryGetValue(name, out param))
+            if (!searchParams.TryGetValue(name, out var param))
             {
                 param = "";
             }
-            if (!Int32.TryParse(param, out var myInt))
+            if (!Int32.TryParse(param, out var value))
             {
                 return defaultValue;
             }
-            return myInt;
+            return value;
         }
 
         /// <summary>
@@ -109,16 +106,15 @@ namespace MHM.Services
         /// </summary>
         internal bool parseBooleanParam(Dictionary<string, string> searchParams, string name, bool defaultValue)
         {
-            var param = "false";
-            if (!searchParams.TryGetValue(name, out param))
+            if (!searchParams.TryGetValue(name, out var param))
             {
                 return defaultValue;
             }
-            if (!bool.TryParse(param, out var myBool))
+            if (!bool.TryParse(param, out var value))
             {
                 return defaultValue;
             }
-            return myBool;
+            return value;
         }
 
         /// <summary>
@@ -126,16 +122,15 @@ namespace MHM.Services
         /// </summary>
         internal long parseLongParam(Dictionary<string, string> searchParams, string name, long defaultValue)
         {
-            var param = "";
-            if (!searchParams.TryGetValue(name, out param))
+            if (!searchParams.TryGetValue(name, out var param))
             {
                 param = "";
             }
-            if (!long.TryParse(param, out var myNumber))
+            if (!long.TryParse(param, out var value))
             {
                 return defaultValue;
             }
-            return myNumber;
+            return value;
         }
     }
 }

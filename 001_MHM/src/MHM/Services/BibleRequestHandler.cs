@@ -37,8 +37,7 @@ namespace MHM.Services
         /// </summary>
         private BibleSearchFilter ParseSearchFilter(string filter)
         {
-            int intFilter = 0;
-            intFilter = Int32.TryParse(filter, out var temp) ? temp : 0;
+            int intFilter = Int32.TryParse(filter, out var parsedFilter) ? parsedFilter : 0;
             if (intFilter == 1) { return BibleSearchFilter.NewTestament; }
             if (intFilter == 2) { return BibleSearchFilter.OldTestament; }
             return BibleSearchFilter.Bible;
@@ -48,11 +47,10 @@ namespace MHM.Services
         /// Maps the "match" query value: only 1 selects ExactPhrase; anything else, including a
         /// missing value, falls back to AllWords.
         /// </summary>
-        private BibleSearchMatch ParseSearchMatch(string filter)
+        private BibleSearchMatch ParseSearchMatch(string match)
         {
-            int intFilter = 0;
-            intFilter = Int32.TryParse(filter, out var temp) ? temp : 0;
-            if (intFilter == 1) { return BibleSearchMatch.ExactPhrase; }
+            int intMatch = Int32.TryParse(match, out var parsedMatch) ? parsedMatch : 0;
+            if (intMatch == 1) { return BibleSearchMatch.ExactPhrase; }
             return BibleSearchMatch.AllWords;
         }
 

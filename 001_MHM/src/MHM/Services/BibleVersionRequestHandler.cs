@@ -26,7 +26,7 @@ namespace MHM.Services
             if (ALL_BIBLE_VERSIONS_REGEX.IsMatch(path))
             {
                 List<BibleVersion> bibleVersions = BibleVersionService.Instance.FetchBibleVersions();
-                return new WebViewResponse<System.Collections.Generic.List<BibleVersion>>(requestId, path, bibleVersions);
+                return new WebViewResponse<List<BibleVersion>>(requestId, path, bibleVersions);
             }
             // A single-segment path such as "bibleversions/en" is caught here before the
             // two-segment pattern below is tried.
@@ -35,7 +35,7 @@ namespace MHM.Services
                 var props = ParseProps(LANGUAGE_BIBLE_VERSIONS_REGEX.Match(path));
                 string code = (string)props["Code"];
                 List<BibleVersion> bibleVersions = BibleVersionService.Instance.FetchBibleVersions(code);
-                return new WebViewResponse<System.Collections.Generic.List<BibleVersion>>(requestId, path, bibleVersions);
+                return new WebViewResponse<List<BibleVersion>>(requestId, path, bibleVersions);
             }
             if (BIBLE_VERSION_REGEX.IsMatch(path))
             {

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using BradeNex.Model;
 using BradeNex.Service;
 using Newtonsoft.Json;
-using MHM.Services;
 using MessageHubMobile.Model;
 
 namespace MHM.Services

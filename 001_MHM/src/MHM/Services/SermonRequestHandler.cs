@@ -40,10 +40,10 @@ class SermonRequestHandler : AbstractHandler
     /// <summary>
     /// Only "1" selects exact matching; anything else, including unparsable input, means any-words.
     /// </summary>
-    private SermonSearchMatch ParseSearchMatch(string filter)
+    private SermonSearchMatch ParseSearchMatch(string match)
     {
-        var filterCode = int.TryParse(filter, out var parsedCode) ? parsedCode : 0;
-        return filterCode == 1 ? SermonSearchMatch.ExactPhrase : SermonSearchMatch.AllWords;
+        var matchCode = int.TryParse(match, out var parsedCode) ? parsedCode : 0;
+        return matchCode == 1 ? SermonSearchMatch.ExactPhrase : SermonSearchMatch.AllWords;
     }
 
     /// <summary>
@@ -142,18 +142,18 @@ class SermonRequestHandler : AbstractHandler
                 
             case var _ when SERMON_CROSS_REFS_REGEX.IsMatch(path):
                 var crossRefProps = ParseProps(SERMON_CROSS_REFS_REGEX.Match(path));
-                var dc = (string)crossRefProps["DateCode"];
+                var crossRefDateCode = (string)crossRefProps["DateCode"];
                 var version = (string)crossRefProps["Version"];
-                var bn = (int)crossRefProps["BlockNumber"];
-                var cRefSermon = sermonService.FindByBlockNumber(dc, bn);
+                var crossRefBlockNumber = (int)crossRefProps["BlockNumber"];
+                var crossRefSermon = sermonService.FindByBlockNumber(crossRefDateCode, crossRefBlockNumber);
 
-                if (cRefSermon == null) return new NotFoundResponse(requestId, path, $@"Block {bn} does not exist for date code {dc}");
+                if (crossRefSermon == null) return new NotFoundResponse(requestId, path, $@"Block {crossRefBlockNumber} does not exist for date code {crossRefDateCode}");
                 try
                 {
                     var crossRefService = new CrossReferenceFacade(langCode, version);
                     // Assumes the block lookup returns a sermon whose first block is the requested
                     // one.
-                    var crossRefs = crossRefService.FetchSermonCrossRefs(cRefSermon.Id, cRefSermon.Blocks[0].BlockId);
+                    var crossRefs = crossRefService.FetchSermonCrossRefs(crossRefSermon.Id, crossRefSermon.Blocks[0].BlockId);
                     return new WebViewResponse<SermonCrossReferenceResults>(requestId, path, crossRefs);
                 }
                 catch (Exception e)
@@ -212,15 +212,15 @@ class SermonRequestHandler : AbstractHandler
             // Kept near the end because its DateCode group matches any remainder, including
             // sub-resource paths.
             case var _ when SERMON_REGEX.IsMatch(path):
-                var sProps = ParseProps(SERMON_REGEX.Match(path));
-                var sermonCode = (string)sProps["DateCode"];
-                var s = sermonService.FindByDateCode(sermonCode);
-                if (s == null) return new SermonNotFoundResponse(requestId, path);
-                return new WebViewResponse<Sermon>(requestId, path, s);
+                var sermonProps = ParseProps(SERMON_REGEX.Match(path));
+                var sermonCode = (string)sermonProps["DateCode"];
+                var sermon = sermonService.FindByDateCode(sermonCode);
+                if (sermon == null) return new SermonNotFoundResponse(requestId, path);
+                return new WebViewResponse<Sermon>(requestId, path, sermon);
 
             case var _ when SERMONS_REGEX.IsMatch(path):
-                var langsResponse = sermonService.FetchSermons();
-                return new WebViewResponse<List<Sermon>>(requestId, path, langsResponse);
+                var sermons = sermonService.FetchSermons();
+                return new WebViewResponse<List<Sermon>>(requestId, path, sermons);
         }
         // Reached for sermon-prefixed paths that match no case; unlike POST and DELETE, the base
         // handler is not consulted.
@@ -240,11 +240,11 @@ class SermonRequestHandler : AbstractHandler
             case var _ when SERMON_BOOKMARKS_REGEX.IsMatch(path):
                 try
                 {
-                    var presenter = new SermonBookmarkService((string)ParseProps(
+                    var bookmarkService = new SermonBookmarkService((string)ParseProps(
                         SERMON_BOOKMARKS_REGEX.Match(path))["Code"]);
                     // A JSON body that deserializes to null is still handed to AddBookmark.
                     var bookmark = JsonConvert.DeserializeObject<SermonBookmark>(data);
-                    presenter.AddBookmark(bookmark);
+                    bookmarkService.AddBookmark(bookmark);
                     return new OkResponse(requestId, path);
                 }
                 catch (Exception e)
@@ -258,9 +258,9 @@ class SermonRequestHandler : AbstractHandler
                     var hlProps = ParseProps(SERMON_HIGHLIGHTS_REGEX.Match(path));
                     var langCode = (string)hlProps["Code"];
                     var dateHighlightCode = (string)hlProps["DateCode"];
-                    var presenter = new SermonHighlightService(langCode);
+                    var highlightService = new SermonHighlightService(langCode);
                     var highlights = JsonConvert.DeserializeObject<List<SermonHighlight>>(data);
-                    presenter.UpdateHighlights(dateHighlightCode, highlights);
+                    highlightService.UpdateHighlights(dateHighlightCode, highlights);
                     return new OkResponse(requestId, path);
                 }
                 catch (Exception e)

@@ -3,7 +3,6 @@ using Microsoft.Maui.Graphics;
 using MessageHubMobile.ViewModel;
 using HybridWebView;
 using BradeNex.Model;
-using System.Xml.Schema;
 
 namespace MessageHubMobile.View;
 
