@@ -170,10 +170,10 @@ namespace BradeNex.Service
                     return new List<T>();
                 }
 
-                var td = new IndexSearcher(indexReader).Search(query, maxRecords, sortBy);
+                var topDocs = new IndexSearcher(indexReader).Search(query, maxRecords, sortBy);
 
                 var entities = new List<T>();
-                foreach (var scoreDoc in td.ScoreDocs)
+                foreach (var scoreDoc in topDocs.ScoreDocs)
                 {
                     var entity = new T();
                     entity.SetDocument(indexReader.Document(scoreDoc.Doc));
@@ -209,9 +209,9 @@ namespace BradeNex.Service
 
                 // Only TotalHits is used, but requesting int.MaxValue hits may allocate a large
                 // result queue.
-                var td = new IndexSearcher(indexReader).Search(query, int.MaxValue);
+                var topDocs = new IndexSearcher(indexReader).Search(query, int.MaxValue);
 
-                return td.TotalHits;
+                return topDocs.TotalHits;
             }
             catch (BooleanQuery.TooManyClausesException e)
             {
@@ -238,11 +238,11 @@ namespace BradeNex.Service
                     return null;
                 }
 
-                var td = new IndexSearcher(indexReader).Search(query, 1);
+                var topDocs = new IndexSearcher(indexReader).Search(query, 1);
 
-                if (td.TotalHits > 0)
+                if (topDocs.TotalHits > 0)
                 {
-                    var scoreDoc = td.ScoreDocs[0];
+                    var scoreDoc = topDocs.ScoreDocs[0];
                     var entity = new T();
                     entity.SetDocument(indexReader.Document(scoreDoc.Doc));
                     return entity;
