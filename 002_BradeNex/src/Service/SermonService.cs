@@ -180,13 +180,14 @@ namespace BradeNex.Service
                 // searched.
                 if (sermonId > 0)
                 {
-                    query = new BooleanQuery
+                    var boolQuery = new BooleanQuery
                     {
                         {query, Occur.MUST},
                         {
                             NumericRangeQuery.NewInt64Range("SermonId", sermonId, sermonId, true, true), Occur.MUST
                         }
                     };
+                    query = boolQuery;
                 }
             }
 
